@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -26,8 +25,8 @@ namespace MassBreakers
 
             // Call this after the graphics device exists. Render uses texFigure and would fail
             // before this has run.
-            texFigure = new Texture2D(device, 1, 1, 1 , TextureUsage.None, game.display.Format);
-            texFigure.SetData(0, new Rectangle(0, 0, 1, 1), new Color[1] { Color.White }, 0, 1, SetDataOptions.None);
+            texFigure = new Texture2D(device, 1, 1, false, game.display.Format);
+            texFigure.SetData(0, new Rectangle(0, 0, 1, 1), new Color[1] { Color.White }, 0, 1);
         }
 
         public void Render(int left, int top, int right, int bottom, Color color)
@@ -53,7 +52,7 @@ namespace MassBreakers
 
             base.Render();
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             batch.Draw(texFigure, rct, color);
 
@@ -77,7 +76,7 @@ namespace MassBreakers
 
             base.Render();
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             batch.End();
         }
@@ -107,7 +106,7 @@ namespace MassBreakers
 
             base.Render();
 
-            dmyBatch.Begin(SpriteBlendMode.AlphaBlend);
+            dmyBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             dmyBatch.Draw(texFigure, rct, color);
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
 
 namespace MassBreakers
@@ -129,7 +128,7 @@ namespace MassBreakers
         {
             base.Render();
 
-            batch.Begin(SpriteBlendMode.Additive);   //begin spritebatch
+            batch.Begin(SpriteSortMode.Deferred, BlendState.Additive);   //begin spritebatch
             int i;
             Color colorLine = new Color(0, 127, 0, 255);
             Color colorLine2 = new Color(0, 127, 0, 128);

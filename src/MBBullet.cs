@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 
 namespace MassBreakers
 {
@@ -231,7 +230,7 @@ namespace MassBreakers
             Rectangle rec = new Rectangle();
             Color color = Color.White;
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             drawCount = 0;
             for (int i = 0; i < maxCount; i++)

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -82,19 +81,19 @@ namespace MassBreakers
             }
 
             str = "SCORE " + game.status.score.ToString("000,000,000,000,000");
-            game.mbFont.DrawStrings(game.CenterX + 316, 540, str, new Color(255, 255, 255, alpha), 16, 270, 0.5f);
+            game.mbFont.DrawStrings(game.CenterX + 316, 540, str, new Color(255, 255, 255, (int)alpha), 16, 270, 0.5f);
             str = "NEXT  " + game.status.ExtendScore.ToString("000,000,000,000,000");
-            game.mbFont.DrawStrings(game.CenterX + 332, 540, str, new Color(255, 255, 255, alpha), 16, 270, 0.5f);
+            game.mbFont.DrawStrings(game.CenterX + 332, 540, str, new Color(255, 255, 255, (int)alpha), 16, 270, 0.5f);
             // BaseMultiple is held as fixed point in units of 0.0001, so 12345 shows as 1.2345.
             str = "Base    " + (game.status.BaseMultiple * 0.0001f).ToString("######0.0000");
-            game.mbFont.DrawStrings(game.CenterX - 316, 540, str, new Color(255, 255, 255, alpha), 16, 270, 0.5f);
+            game.mbFont.DrawStrings(game.CenterX - 316, 540, str, new Color(255, 255, 255, (int)alpha), 16, 270, 0.5f);
             str = "Rest  " + game.status.rest.ToString() + "/" + game.status.maxRest.ToString();
-            game.mbFont.DrawStringsRight(game.CenterX - 316, 40, str, new Color(255, 255, 255, alpha), 16, 270, 0.5f);
+            game.mbFont.DrawStringsRight(game.CenterX - 316, 40, str, new Color(255, 255, 255, (int)alpha), 16, 270, 0.5f);
             str = "Breaks  " + game.status.BreakCount.ToString();
-            game.mbFont.DrawStrings(game.CenterX - 348, 540, str, new Color(255, 255, 255, alpha), 16, 270, 0.5f);
+            game.mbFont.DrawStrings(game.CenterX - 348, 540, str, new Color(255, 255, 255, (int)alpha), 16, 270, 0.5f);
 
             str = "Loop " + (game.status.LoopCount + 1).ToString();
-            game.mbFont.DrawStrings(game.LeftTop + 8, 16, str, new Color(255, 255, 255, alpha), 16, 0, 0.5f);
+            game.mbFont.DrawStrings(game.LeftTop + 8, 16, str, new Color(255, 255, 255, (int)alpha), 16, 0, 0.5f);
         }
     }
 }

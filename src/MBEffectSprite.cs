@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 
 namespace MassBreakers
 {
@@ -208,7 +207,7 @@ namespace MassBreakers
             Rectangle rec = new Rectangle();
             // Additive blending: overlapping effects brighten each other instead of hiding what is
             // behind them.
-            batch.Begin(SpriteBlendMode.Additive);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             for (i = 0; i < maxCount; i++)
             {
                 if (effect[i].modelNo != -1)
@@ -231,7 +230,7 @@ namespace MassBreakers
                                 expand = (effect[i].timer - effect[i].maxTimer + 30) / 30.0f + 1.0f;
                                 a = (byte)(255 * (effect[i].maxTimer - effect[i].timer) / 30);
                             }
-                            Color color = new Color(255, 255, 255, a);
+                            Color color = new Color(255, 255, 255, (int)a);
                             origin.X = 32;
                             origin.Y = 32;
                             // Steps through 8 cells, each 64 px wide, advancing every 3 frames.
@@ -262,7 +261,7 @@ namespace MassBreakers
                             // timer >= maxTimer, so the value stays within 0..255. For example,
                             // maxTimer 30 and timer 15 give 127.
                             byte a2 = (byte)(255 * (effect[i].maxTimer - effect[i].timer) / effect[i].maxTimer);
-                            Color color3 = new Color(0, 255, 0, a2);
+                            Color color3 = new Color(0, 255, 0, (int)a2);
                             pos.X = effect[i].pos.X + game.LeftTop;
                             pos.Y = effect[i].pos.Y;
                             // Draws a 32x32 box centred on the effect in screen coordinates.
@@ -270,7 +269,7 @@ namespace MassBreakers
                             break;
                         case 3:
                             byte a3 = (byte)(255 * (effect[i].maxTimer - effect[i].timer) / effect[i].maxTimer);
-                            Color color1 = new Color(0, 255, 0, a3);
+                            Color color1 = new Color(0, 255, 0, (int)a3);
                             origin.X = effect2.Width / 2;
                             origin.Y = effect2.Height / 2;
                             rec.X = 0;

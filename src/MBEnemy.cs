@@ -416,7 +416,7 @@ namespace MassBreakers
             Color color = Color.White;
             Vector2 vector;
             vector = new Vector2();
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             for (int i = 0; i < ObjectMax; i++)
             {

@@ -23,7 +23,7 @@ namespace MassBreakers
         /// </summary>
         public void Count(GameTime gameTime)
         {
-            elapsed = gameTime.ElapsedRealTime.TotalSeconds;
+            elapsed = gameTime.ElapsedGameTime.TotalSeconds;
             framecount++;
             timeSinceLastUpdate += elapsed;
             if (timeSinceLastUpdate > updateInterval)

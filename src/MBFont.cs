@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -48,7 +47,7 @@ namespace MassBreakers
             fLine.X = (float)Math.Cos(radian + Math.PI / 2) * fontSize;
             fLine.Y = (float)Math.Sin(radian + Math.PI / 2) * fontSize;
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             for (i = 0; i < str.Length; i++)
             {
                 if (str[i] != '\n')
@@ -101,7 +100,7 @@ namespace MassBreakers
             fLine.X = (float)Math.Cos(radian + Math.PI / 2) * fontSize;
             fLine.Y = (float)Math.Sin(radian + Math.PI / 2) * fontSize;
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The loop runs one step past the end so that the last line, which has no trailing
             // newline, is flushed too.
             for (i = 0; i <= str.Length; i++)
@@ -159,7 +158,7 @@ namespace MassBreakers
             fLine.Y = (float)Math.Sin(radian + Math.PI / 2) * fontSize;
             Vector2 lineSize = new Vector2(0, 0);
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             for (i = 0; i <= str.Length; i++)
             {
                 if (i == str.Length || str[i] == '\n')

@@ -137,7 +137,7 @@ namespace MassBreakers
             sl.Width = bullet.Width;
             sl.Height = bullet.Height;
             Color color = Color.White;
-            batch.Begin(SpriteBlendMode.Additive);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             for (int i = 0; i < maxCount; i++)
             {
                 if (modelBullet[i].modelNo >= 0)

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -172,7 +171,7 @@ namespace MassBreakers {
 
 			Vector2		heroOri;
 
-			batch.Begin(SpriteBlendMode.Additive);
+			batch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
 			// 25 is the center of the 51-pixel frames, so posHero marks the middle of the ship.
 			heroOri.X = heroOri.Y = 25;
 

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -138,7 +137,7 @@ namespace MassBreakers
         {
             base.Render();
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             float rot;
             // The loop banner fades in over frames 0..29, holds until 89 and fades out by 119. The
             // rotation runs 0→32→48→64 across those three phases.
@@ -160,7 +159,7 @@ namespace MassBreakers
                     alpha = (byte)((120 - timer) * 255 / 30);
                     rot = 16 * (timer - 90) / 30f + 48;
                 }
-                Color color = new Color(255, 255, 255, alpha);
+                Color color = new Color(255, 255, 255, (int)alpha);
 
                 string msg = "Loop " + (game.status.LoopCount + 1);
                 game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, msg, color, rot, 0.0f, 1);
@@ -192,8 +191,8 @@ namespace MassBreakers
                     rot = 16 * (t2 - 430) / 70f + 48;
                     back = t2 - 430;
                 }
-                Color color = new Color(255, 255, 255, alpha);
-                Color backColor = new Color(255, 0, 0, alpha);
+                Color color = new Color(255, 255, 255, (int)alpha);
+                Color backColor = new Color(255, 0, 0, (int)alpha);
 
                 game.drawFigure.Render(0, 150-back, game.graphics.PreferredBackBufferWidth, 250+back, backColor);
                 game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, "GAME OVER", color, rot, 0.0f, 1);

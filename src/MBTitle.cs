@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -72,7 +71,7 @@ namespace MassBreakers
             orgPoint.Y = titleBG.Height / 2;
             float rot = 3.0f / 4.0f;
 
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (timer < 30)
             {
                 float f;
@@ -82,7 +81,7 @@ namespace MassBreakers
                 // it settles at 0.75.
                 rot += f * 0.0005f;
                 byte alpha = (byte)(255 - (30 - timer) * 8);
-                batch.Draw(titleBG, pos, null, new Color(255, 255, 255, alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
+                batch.Draw(titleBG, pos, null, new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
                 game.mbFont.DrawStringsRight(game.CenterX+300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", Color.White, 15, 0, 0.5f);
             }
             else if (timer < 10000)
@@ -97,15 +96,15 @@ namespace MassBreakers
                 f *= f;
                 rot += f * 0.0005f;
                 byte alpha = (byte)(255 - (timer-10030) * 8);
-                batch.Draw(titleBG, pos, null,  new Color(255, 255, 255, alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
-                game.mbFont.DrawStringsRight(game.CenterX + 300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", new Color(255, 255, 255, alpha), 15, 0, 0.5f);
+                batch.Draw(titleBG, pos, null,  new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
+                game.mbFont.DrawStringsRight(game.CenterX + 300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", new Color(255, 255, 255, (int)alpha), 15, 0, 0.5f);
             }
             if (timer < 10000)
             {
                 // The alpha pulses in a 30-frame triangle wave between half and full brightness,
                 // about 127..255.
                 byte alpha = (byte)((Math.Abs(sequence%30-15)+15) * 255 / 30);
-                game.mbFont.DrawStrings(game.CenterX-280, 120, "Push Z Key or A Button", new Color(255, 255, 255, alpha), 15, 0, 0.5f);
+                game.mbFont.DrawStrings(game.CenterX-280, 120, "Push Z Key or A Button", new Color(255, 255, 255, (int)alpha), 15, 0, 0.5f);
             }
             else if (timer < 10030)
             {
@@ -115,12 +114,12 @@ namespace MassBreakers
                     alpha = 255;
                 else
                     alpha = 63;
-                game.mbFont.DrawStrings(game.CenterX-280, 120, "Push Z Key or A Button", new Color(255, 255, 255, alpha), 15, 0, 0.5f);
+                game.mbFont.DrawStrings(game.CenterX-280, 120, "Push Z Key or A Button", new Color(255, 255, 255, (int)alpha), 15, 0, 0.5f);
             }
             else if (timer < 10060)
             {
                 byte alpha = (byte)(255 - (timer - 10030) * 8);
-                game.mbFont.DrawStrings(game.CenterX - 280, 120, "Push Z Key or A Button", new Color(255, 255, 255, alpha), 15, 0, 0.5f);
+                game.mbFont.DrawStrings(game.CenterX - 280, 120, "Push Z Key or A Button", new Color(255, 255, 255, (int)alpha), 15, 0, 0.5f);
             }
             batch.End();
         }

@@ -1,5 +1,4 @@
 #region Using Directives
-using System.Windows.Forms;
 #endregion
 
 namespace MassBreakers
