@@ -153,9 +153,9 @@ namespace MassBreakers {
 					shotWait = 0;
 				}
 			}
-			// The crash cue plays only on the single frame the game-over countdown passes 2000,
-			// which with noEnemy at 9999 is frame 7999 after the fatal hit.
-			if(noEnemy == 2000) {
+			// The crash cue plays once, on the first frame of the game-over countdown, while
+			// noEnemy still holds the 9999 set by the fatal hit.
+			if(noEnemy == 9999) {
 				game.soundBank.PlayCue("crash");
 			}
 			if(noEnemy > 0) {
