@@ -214,6 +214,8 @@ namespace MassBreakers.Tests
                 // The bullet stays on the ship; it hits again once the 120 frames are spent.
                 var started = play.Frames(119);
                 Assert.Equal(2, game.status.rest);
+                // The damage effect on the ship fades over the last 30 of its 150 frames.
+                Assert.Single(started.Where(c => c == "crash04"));
                 started.AddRange(play.Frame());
                 Assert.Equal(1, game.status.rest);
                 Assert.DoesNotContain("crash", started);
