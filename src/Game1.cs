@@ -332,8 +332,6 @@ namespace MassBreakers
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Draw(GameTime gameTime)
         {
-            BeginDraw();
-
             GraphicsDevice.Clear(Color.Black);
 
             mbbg.Render();
@@ -383,7 +381,6 @@ namespace MassBreakers
             fps.Count(gameTime);
             fps.Render();
 
-            EndDraw();
             base.Draw(gameTime);
         }
     }

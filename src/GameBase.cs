@@ -88,11 +88,11 @@ namespace MassBreakers
             {
                 if (xDiff > 0)
                 {
-                    return 90;
+                    return Math.PI / 2;
                 }
                 else
                 {
-                    return 270;
+                    return -Math.PI / 2;
                 }
             }
 

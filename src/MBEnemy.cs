@@ -488,7 +488,7 @@ namespace MassBreakers
                             }
                             Rectangle sl_bee = new Rectangle();
                             sl_bee.X = rect * 51;
-                            sl_bee.Y = 64 * (enemyObj[i].sequence / 2) % 2;
+                            sl_bee.Y = 64 * ((enemyObj[i].sequence / 2) % 2);
                             sl_bee.Width = 51;
                             sl_bee.Height = 64;
                             batch.Draw(enemy_bee, vector, sl_bee, color, 0, origin_bee, 1, SpriteEffects.None, 0);
@@ -512,7 +512,7 @@ namespace MassBreakers
                             }
                             Rectangle sl_bee2 = new Rectangle();
                             sl_bee2.X = rect * 64;
-                            sl_bee2.Y = 64 * (enemyObj[i].sequence / 2) % 2;
+                            sl_bee2.Y = 64 * ((enemyObj[i].sequence / 2) % 2);
                             sl_bee2.Width = 64;
                             sl_bee2.Height = 64;
                             batch.Draw(enemy_gobrin, vector, sl_bee2, color, 0, origin_gobrin, 1, SpriteEffects.None, 0);

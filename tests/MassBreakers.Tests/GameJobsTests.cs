@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using MassBreakers;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -9,12 +11,26 @@ namespace MassBreakers.Tests
     /// <summary>One test for each job of the game, each through a real Game1.</summary>
     public class GameJobsTests
     {
-        [Fact]
-        public void Start_enters_the_title_with_its_cue_and_scrolls_the_grid()
+        /// <summary>Counts the frames shown: the framework calls EndDraw once after each Draw.</summary>
+        class Presents : Game1
         {
-            using (var play = new Play())
+            public int Count;
+
+            protected override void EndDraw()
+            {
+                Count++;
+                base.EndDraw();
+            }
+        }
+
+        [Fact]
+        public void Start_enters_the_title_with_its_cue_and_scrolls_the_grid_showing_each_frame_once()
+        {
+            var game = new Presents();
+            using (var play = new Play(game))
             {
                 var started = play.Frame();
+                Assert.Equal(1, game.Count);
 
                 Assert.Equal(0, play.Game.parentClass);
                 Assert.NotNull(play.Game.mbTitle);
@@ -25,6 +41,7 @@ namespace MassBreakers.Tests
                 float x = line.pos.X;
                 play.Frame();
                 Assert.Equal(x + 0.5f, line.pos.X);
+                Assert.Equal(2, game.Count);
             }
         }
 
@@ -158,6 +175,45 @@ namespace MassBreakers.Tests
                     play.Game.mbEnemy.Initialize();
                     play.Game.enemyBullet.Initialize();
                 }
+            }
+        }
+
+        [Fact]
+        public void Bees_and_gobrins_show_the_second_row_of_their_sheet_every_other_two_frames()
+        {
+            using (var play = new Play())
+            {
+                play.EnterQuietStage();
+                var game = play.Game;
+                var device = game.GraphicsDevice;
+                // A sheet whose first 64-pixel row is red and whose second is blue.
+                var sheet = new Texture2D(device, 64, 128);
+                sheet.SetData(Enumerable.Range(0, 64 * 128).Select(p => p < 64 * 64 ? Color.Red : Color.Blue).ToArray());
+                foreach (var name in new[] { "enemy_bee", "enemy_gobrin" })
+                    typeof(MBEnemy).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game.mbEnemy, sheet);
+                game.mbEnemy.Regist(0, 2, 100, 100, 0, 0, 0, 0);
+                game.mbEnemy.Regist(0, 3, 300, 100, 0, 0, 0, 0);
+                var enemies = Play.Live(game.mbEnemy, "enemyObj");
+
+                var target = new RenderTarget2D(device, (int)game.screen.X, (int)game.screen.Y);
+                var pixel = new Color[1];
+                var rows = new System.Collections.Generic.List<Color>();
+                for (int sequence = 0; sequence < 5; sequence++)
+                {
+                    foreach (var enemy in enemies)
+                        enemy.sequence = sequence;
+                    device.SetRenderTarget(target);
+                    game.mbEnemy.Render();
+                    device.SetRenderTarget(null);
+                    foreach (var enemy in enemies)
+                    {
+                        target.GetData(0, new Rectangle((int)enemy.pos.X + game.LeftTop, (int)enemy.pos.Y, 1, 1), pixel, 0, 1);
+                        rows.Add(pixel[0]);
+                    }
+                }
+                var red = Color.Red;
+                var blue = Color.Blue;
+                Assert.Equal(new[] { red, red, red, red, blue, blue, blue, blue, red, red }, rows);
             }
         }
 

@@ -18,10 +18,13 @@ namespace MassBreakers.Tests
     /// </summary>
     sealed class Play : IDisposable
     {
-        public readonly Game1 Game = new Game1();
+        public readonly Game1 Game;
 
-        public Play()
+        public Play() : this(new Game1()) { }
+
+        public Play(Game1 game)
         {
+            Game = game;
             // One Update per frame however fast the machine runs, and no sleep while unfocused.
             Game.IsFixedTimeStep = false;
             Game.InactiveSleepTime = TimeSpan.Zero;

@@ -89,7 +89,7 @@ namespace MassBreakers.Tests
         {
             using (var play = new Play())
             {
-                Func<Vector3, Vector3, double>[] aims = { new GameBase(null).aim2, play.Game.aim2 };
+                Func<Vector3, Vector3, double>[] aims = { new GameBase(null).aim2, play.Game.aim2, new GameBase(null).aim };
                 var from = new Vector3(100, 100, 0);
                 foreach (var aim in aims)
                 {
