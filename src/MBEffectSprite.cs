@@ -62,7 +62,7 @@ namespace MassBreakers
             {
                 if (effect[i].modelNo == -1)
                 {
-                    effect[i].Initialze();
+                    effect[i].Initialize();
                     effect[i].setPosition(x, y, z);
                     effect[i].setSpeed(sx, sy, sz);
                     effect[i].setAccel(0, 0, 0);
@@ -85,7 +85,7 @@ namespace MassBreakers
             {
                 if (effect[i].modelNo == -1)
                 {
-                    effect[i].Initialze();
+                    effect[i].Initialize();
                     effect[i].setPosition(x, y, z);
                     effect[i].setSpeed((float)random.NextDouble() * 6.0f - 3.0f, (float)random.NextDouble() * 6.0f - 3.0f, 0);
                     effect[i].acc = -effect[i].spd / timer;
@@ -109,7 +109,7 @@ namespace MassBreakers
                 {
                     float radian = (float)MathHelper.ToRadians(rot);
                     float speed = (float)random.NextDouble() * 12.0f + 12.0f;
-                    effect[i].Initialze();
+                    effect[i].Initialize();
                     effect[i].setPosition(x, y, z);
                     effect[i].setSpeed((float)Math.Cos(radian) * speed, (float)Math.Sin(radian) * speed, 0);
                     effect[i].acc = -effect[i].spd / timer;
@@ -127,7 +127,7 @@ namespace MassBreakers
             {
                 if (effect[i].modelNo == -1)
                 {
-                    effect[i].Initialze();
+                    effect[i].Initialize();
                     effect[i].setPosition(x, y, z);
                     effect[i].setSpeed(sx, sy, sz);
                     effect[i].setAccel(ax, ay, az);

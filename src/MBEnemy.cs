@@ -58,7 +58,7 @@ namespace MassBreakers
         {
             for (int i = 0; i < ObjectMax; i++)
             {
-                enemyObj[i].Initialze();
+                enemyObj[i].Initialize();
             }
         }
 

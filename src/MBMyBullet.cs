@@ -44,7 +44,7 @@ namespace MassBreakers
         {
             for (int i = 0; i < maxCount; i++)
             {
-                modelBullet[i].Initialze();
+                modelBullet[i].Initialize();
             }
         }
 

@@ -49,7 +49,7 @@ namespace MassBreakers
             modelNo = -1;
         }
 
-        public void Initialze()
+        public void Initialize()
         {
             timer = 0;
             sequence = 0;
