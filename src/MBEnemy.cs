@@ -510,12 +510,12 @@ namespace MassBreakers
                                 rect += 180;
                                 rect = (int)(rect / 16f);
                             }
-                            Rectangle sl_bee2 = new Rectangle();
-                            sl_bee2.X = rect * 64;
-                            sl_bee2.Y = 64 * ((enemyObj[i].sequence / 2) % 2);
-                            sl_bee2.Width = 64;
-                            sl_bee2.Height = 64;
-                            batch.Draw(enemy_gobrin, vector, sl_bee2, color, 0, origin_gobrin, 1, SpriteEffects.None, 0);
+                            Rectangle sl_gobrin = new Rectangle();
+                            sl_gobrin.X = rect * 64;
+                            sl_gobrin.Y = 64 * ((enemyObj[i].sequence / 2) % 2);
+                            sl_gobrin.Width = 64;
+                            sl_gobrin.Height = 64;
+                            batch.Draw(enemy_gobrin, vector, sl_gobrin, color, 0, origin_gobrin, 1, SpriteEffects.None, 0);
                             break;
 
                     }
