@@ -63,11 +63,11 @@ namespace MassBreakers
         /// </summary>
         public double aim2(Vector3 From, Vector3 To)
         {
-            double yDiff = To.X - From.X;
-            double xDiff = To.Y - From.Y;
-            if (yDiff == 0)
+            double xDiff = To.X - From.X;
+            double yDiff = To.Y - From.Y;
+            if (xDiff == 0)
             {
-                if (xDiff > 0)
+                if (yDiff > 0)
                 {
                     return Math.PI / 2;
                 }
@@ -76,17 +76,16 @@ namespace MassBreakers
                     return -Math.PI / 2;
                 }
             }
-            double tan = Math.Atan2(xDiff, yDiff);
-            return tan;
+            return Math.Atan2(yDiff, xDiff);
         }
 
         public double aim(Vector3 From, Vector3 To)
         {
-            double yDiff = To.X - From.X;
-            double xDiff = To.Y - From.Y;
-            if (yDiff == 0)
+            double xDiff = To.X - From.X;
+            double yDiff = To.Y - From.Y;
+            if (xDiff == 0)
             {
-                if (xDiff > 0)
+                if (yDiff > 0)
                 {
                     return Math.PI / 2;
                 }
@@ -96,8 +95,7 @@ namespace MassBreakers
                 }
             }
 
-            double tan = Math.Atan2(xDiff, yDiff);
-            return tan;
+            return Math.Atan2(yDiff, xDiff);
         }
 
         public virtual void Update()
