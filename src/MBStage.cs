@@ -138,31 +138,31 @@ namespace MassBreakers
             base.Render();
 
             batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            float rot;
+            float fontSize;
             // The loop banner fades in over frames 0..29, holds until 89 and fades out by 119. The
-            // rotation runs 0→32→48→64 across those three phases.
+            // font size runs 0→32→48→64 across those three phases.
             if (timer < 120)
             {
                 byte alpha;
                 if (timer < 30)
                 {
                     alpha = (byte)(timer * 255 / 30);
-                    rot = 32 * timer / 30f;
+                    fontSize = 32 * timer / 30f;
                 }
                 else if (timer < 90)
                 {
                     alpha = 255;
-                    rot = 16 * (timer - 30) / 60f + 32;
+                    fontSize = 16 * (timer - 30) / 60f + 32;
                 }
                 else
                 {
                     alpha = (byte)((120 - timer) * 255 / 30);
-                    rot = 16 * (timer - 90) / 30f + 48;
+                    fontSize = 16 * (timer - 90) / 30f + 48;
                 }
                 Color color = new Color(255, 255, 255, (int)alpha);
 
                 string msg = "Loop " + (game.status.LoopCount + 1);
-                game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, msg, color, rot, 0.0f, 1);
+                game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, msg, color, fontSize, 0.0f, 1);
             }
             else if (timer >= 100000 && timer < 100500)
             {
@@ -174,13 +174,13 @@ namespace MassBreakers
                 if (t2 < 30)
                 {
                     alpha = (byte)(t2 * 255 / 30);
-                    rot = 32 * t2 / 30f;
+                    fontSize = 32 * t2 / 30f;
                     back = 30 - t2;
                 }
                 else if (t2 < 430)
                 {
                     alpha = 255;
-                    rot = 16 * (t2 - 30) / 400f + 32;
+                    fontSize = 16 * (t2 - 30) / 400f + 32;
                     back = 0;
                 }
                 else
@@ -188,14 +188,14 @@ namespace MassBreakers
                     // The fade runs over 70 frames, so t2 = 499 gives alpha 1 and stays within
                     // byte range.
                     alpha = (byte)((500 - t2) * 255 / 70);
-                    rot = 16 * (t2 - 430) / 70f + 48;
+                    fontSize = 16 * (t2 - 430) / 70f + 48;
                     back = t2 - 430;
                 }
                 Color color = new Color(255, 255, 255, (int)alpha);
                 Color backColor = new Color(255, 0, 0, (int)alpha);
 
                 game.drawFigure.Render(0, 150-back, game.graphics.PreferredBackBufferWidth, 250+back, backColor);
-                game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, "GAME OVER", color, rot, 0.0f, 1);
+                game.mbFont.DrawStringsCenter(game.LeftTop + 300, 200, "GAME OVER", color, fontSize, 0.0f, 1);
             }
 
             batch.End();

@@ -69,7 +69,7 @@ namespace MassBreakers
             Vector2 orgPoint = new Vector2();
             orgPoint.X = titleBG.Width / 2;
             orgPoint.Y = titleBG.Height / 2;
-            float rot = 3.0f / 4.0f;
+            float scale = 3.0f / 4.0f;
 
             batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (timer < 30)
@@ -79,14 +79,14 @@ namespace MassBreakers
                 f *= f;
                 // The scale grows with the square of the frames remaining, so the zoom-in slows as
                 // it settles at 0.75.
-                rot += f * 0.0005f;
+                scale += f * 0.0005f;
                 byte alpha = (byte)(255 - (30 - timer) * 8);
-                batch.Draw(titleBG, pos, null, new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
+                batch.Draw(titleBG, pos, null, new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, scale, SpriteEffects.None, 0.0f);
                 game.mbFont.DrawStringsRight(game.CenterX+300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", Color.White, 15, 0, 0.5f);
             }
             else if (timer < 10000)
             {
-                batch.Draw(titleBG, pos, null, Color.White, 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
+                batch.Draw(titleBG, pos, null, Color.White, 0.0f, orgPoint, scale, SpriteEffects.None, 0.0f);
                 game.mbFont.DrawStringsRight(game.CenterX+300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", Color.White, 15, 0, 0.5f);
             }
             else if (timer < 10030)
@@ -94,9 +94,9 @@ namespace MassBreakers
                 float f;
                 f = (timer - 10000);
                 f *= f;
-                rot += f * 0.0005f;
+                scale += f * 0.0005f;
                 byte alpha = (byte)(255 - (timer-10030) * 8);
-                batch.Draw(titleBG, pos, null,  new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, rot, SpriteEffects.None, 0.0f);
+                batch.Draw(titleBG, pos, null,  new Color(255, 255, 255, (int)alpha), 0.0f, orgPoint, scale, SpriteEffects.None, 0.0f);
                 game.mbFont.DrawStringsRight(game.CenterX + 300, 520, "Copyright(c)2008 Sample Author.\nSAMPLE STUDIO", new Color(255, 255, 255, (int)alpha), 15, 0, 0.5f);
             }
             if (timer < 10000)
