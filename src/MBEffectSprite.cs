@@ -107,7 +107,7 @@ namespace MassBreakers
             {
                 if (effect[i].modelNo == -1)
                 {
-                    float radian = (float)MathHelper.ToRadians(rot);
+                    float radian = MathHelper.ToRadians(rot);
                     float speed = (float)random.NextDouble() * 12.0f + 12.0f;
                     effect[i].Initialize();
                     effect[i].setPosition(x, y, z);

@@ -184,7 +184,7 @@ namespace MassBreakers
                         //プロペラ
                         float radian; int shotCount; float degree_;
                         // エンジェル
-                        int shotWay; float rot;
+                        int shotWay;
                         //ザコ型
                         float spd;
 
@@ -201,7 +201,7 @@ namespace MassBreakers
                                     break;
                                 }
                                 radian = (float)aim2(enemyObj[i].pos, game.mbPlayer.posHero);
-                                enemyObj[i].rot = (float)MathHelper.ToDegrees(radian);
+                                enemyObj[i].rot = MathHelper.ToDegrees(radian);
 
                                 // Fires every 60 frames, one frame sooner per two loops, and never
                                 // more often than every 30. Loop 0 gives 60, loop 20 gives 50, and
@@ -253,7 +253,7 @@ namespace MassBreakers
                                     if (enemyObj[i].timer < 60)
                                     {
                                         enemyObj[i].radian = (float)aim2(enemyObj[i].pos, game.mbPlayer.posHero);
-                                        enemyObj[i].rot = enemyObj[i].degree = (float)MathHelper.ToDegrees((float)enemyObj[i].radian);
+                                        enemyObj[i].rot = enemyObj[i].degree = MathHelper.ToDegrees((float)enemyObj[i].radian);
                                         // Frames 30–59 aim every frame and fire while timer % 30
                                         // is below min(15, LoopCount + 1). That is one bullet in
                                         // loop 0 and up to 15 from loop 14. Bullet speed climbs
@@ -291,7 +291,7 @@ namespace MassBreakers
                                     enemyObj[i].pos.X += (enemyObj[i].acc.X - enemyObj[i].pos.X) * enemyObj[i].timer / 90;
                                     enemyObj[i].pos.Y += (enemyObj[i].acc.Y - enemyObj[i].pos.Y) * enemyObj[i].timer / 90;
                                     enemyObj[i].radian = (float)aim2(enemyObj[i].pos, game.mbPlayer.posHero);
-                                    enemyObj[i].rot = enemyObj[i].degree = (float)MathHelper.ToDegrees((float)enemyObj[i].radian);
+                                    enemyObj[i].rot = enemyObj[i].degree = MathHelper.ToDegrees((float)enemyObj[i].radian);
                                 }
                                 else
                                 {
@@ -300,7 +300,7 @@ namespace MassBreakers
                                     if (enemyObj[i].timer < 100)
                                     {
                                         enemyObj[i].radian = (float)aim2(enemyObj[i].pos, game.mbPlayer.posHero);
-                                       enemyObj[i].rot = enemyObj[i].degree = (float)MathHelper.ToDegrees((float)enemyObj[i].radian);
+                                       enemyObj[i].rot = enemyObj[i].degree = MathHelper.ToDegrees((float)enemyObj[i].radian);
                                    }
                                     else
                                     {
@@ -312,8 +312,8 @@ namespace MassBreakers
                                         if (enemyObj[i].timer < game.status.LoopCount / 3 + 108)
                                         {
                                             float degreeLeft, degreeRight;
-                                            degreeLeft = (float)enemyObj[i].rot - ((enemyObj[i].timer - 100) * 360f) / ((game.status.LoopCount / 3 + 8) * 2);
-                                            degreeRight = (float)enemyObj[i].rot + ((enemyObj[i].timer - 100) * 360f) / ((game.status.LoopCount / 3 + 8) * 2);
+                                            degreeLeft = enemyObj[i].rot - ((enemyObj[i].timer - 100) * 360f) / ((game.status.LoopCount / 3 + 8) * 2);
+                                            degreeRight = enemyObj[i].rot + ((enemyObj[i].timer - 100) * 360f) / ((game.status.LoopCount / 3 + 8) * 2);
                                             // LoopCount / 2 + 2 bullets per arm, with speeds from
                                             // 1.5 in steps of 0.2. ShotWayTemp rises with j but
                                             // stays below 6.
@@ -364,7 +364,7 @@ namespace MassBreakers
                                             // min(32, LoopCount) degrees centred on the player.
                                             // Loop 0 fires one bullet straight at the player.
                                             int WayTemp = game.status.LoopCount / 2 + 1;
-                                            float DegreeTemp = (float)MathHelper.ToDegrees((float)game.aim2(enemyObj[i].pos, game.mbPlayer.posHero));
+                                            float DegreeTemp = MathHelper.ToDegrees((float)game.aim2(enemyObj[i].pos, game.mbPlayer.posHero));
                                             float ang = Math.Min(32, game.status.LoopCount);
                                             for (j = 0; j < WayTemp; j++)
                                             {

@@ -87,7 +87,6 @@ namespace MassBreakers
         public void Update(GameTime gameTime)
         {
             int i;
-            bool ppBomb = false;
             registCount = 0;
 
             for (i = 0; i < maxCount; i++)
@@ -142,7 +141,6 @@ namespace MassBreakers
             {
                 if (modelBullet[i].modelNo >= 0)
                 {
-                    int rotationIndex = (modelBullet[i].sequence / 16);
                     pos.X = modelBullet[i].pos.X + game.LeftTop;
                     pos.Y = modelBullet[i].pos.Y;
 

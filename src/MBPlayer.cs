@@ -188,7 +188,7 @@ namespace MassBreakers {
 				// During the fade-in three tinted copies spiral in from a 60-pixel radius, each
 				// 120 degrees apart, and meet the ship when timer reaches 60.
 				step = 60 - timer;
-				r = (float)MathHelper.ToRadians(step*6);
+				r = MathHelper.ToRadians(step*6);
 				posDraw.X = (float)(posHero.X + Math.Cos(r)*step) + game.LeftTop;
 				posDraw.Y = (float)(posHero.Y + Math.Sin(r)*step);
 
@@ -196,7 +196,7 @@ namespace MassBreakers {
 				batch.Draw(hero, posDraw, rect, drawColor,
 					0, heroOri, 1, SpriteEffects.None, 0);
 
-				r = (float)MathHelper.ToRadians(step*6+120);
+				r = MathHelper.ToRadians(step*6+120);
 				posDraw.X = (float)(posHero.X + Math.Cos(r)*step) + game.LeftTop;
 				posDraw.Y = (float)(posHero.Y + Math.Sin(r)*step);
 
@@ -204,7 +204,7 @@ namespace MassBreakers {
 				batch.Draw(hero, posDraw, rect, drawColor,
 					0, heroOri, 1, SpriteEffects.None, 0);
 
-				r = (float)MathHelper.ToRadians(step*6+240);
+				r = MathHelper.ToRadians(step*6+240);
 				posDraw.X = (float)(posHero.X + Math.Cos(r)*step) + game.LeftTop;
 				posDraw.Y = (float)(posHero.Y + Math.Sin(r)*step);
 
