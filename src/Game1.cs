@@ -96,9 +96,9 @@ namespace MassBreakers
             screen = new Vector2(graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight);
 
             status = new MBGameStatus();
-            nextClass = 0;
+            nextClass = (int)CLASS_CODE.TitleClass;
             // parentClass differs from nextClass here, so the first Update enters the title state.
-            parentClass = -1;
+            parentClass = (int)CLASS_CODE.NoClass;
             gameInput = new GameInput();
             random = new Random();
         }
@@ -193,13 +193,13 @@ namespace MassBreakers
             // from this frame.
             switch(parentClass)
             {
-                case 0:
+                case (int)CLASS_CODE.TitleClass:
                     if (mbTitle != null)
                     {
                         mbTitle.Update();
                     }
                     break;
-                case 1:
+                case (int)CLASS_CODE.GameClass:
                     if (drawScore != null)
                     {
                         drawScore.Update();
@@ -235,7 +235,7 @@ namespace MassBreakers
             {
                 switch (nextClass)
                 {
-                    case 0:
+                    case (int)CLASS_CODE.TitleClass:
                         if (mbTitle == null)
                         {
                             mbTitle = new MBTitle(this);
@@ -255,7 +255,7 @@ namespace MassBreakers
                         cueTitle = soundBank.GetCue("title");
                         cueTitle.Play();
                         break;
-                    case 1:
+                    case (int)CLASS_CODE.GameClass:
                         if (drawScore == null)
                         {
                             drawScore = new MBDrawScore(this);
@@ -339,13 +339,13 @@ namespace MassBreakers
             // enemy bullets, player shots, stage, then score.
             switch (parentClass)
             {
-                case 0:
+                case (int)CLASS_CODE.TitleClass:
                     if (mbTitle != null)
                     {
                         mbTitle.Render();
                     }
                     break;
-                case 1:
+                case (int)CLASS_CODE.GameClass:
                     if (mbPlayer != null)
                     {
                         mbPlayer.Render(gameTime);

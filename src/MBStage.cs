@@ -126,7 +126,7 @@ namespace MassBreakers
                 }
                 else if (timer >= 100500)
                 {
-                    game.nextClass = 0;
+                    game.nextClass = (int)CLASS_CODE.TitleClass;
                 }
             }
 

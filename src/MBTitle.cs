@@ -50,7 +50,7 @@ namespace MassBreakers
                 else if (timer >= 10030)
                 {
                     // The hand-off waits until the zoom-out and fade have reached 10030 frames.
-                    game.nextClass = 1;
+                    game.nextClass = (int)CLASS_CODE.GameClass;
                     EndFlag = true;
                 }
             }
