@@ -85,7 +85,7 @@ namespace MassBreakers
         /// Same as Render, but draws through the caller's SpriteBatch, which must not already be
         /// between Begin and End.
         /// </summary>
-        public void Render(SpriteBatch dmyBatch, int left, int top, int right, int bottom, Color color)
+        public void Render(SpriteBatch spriteBatch, int left, int top, int right, int bottom, Color color)
         {
             int t;
 
@@ -106,11 +106,11 @@ namespace MassBreakers
 
             base.Render();
 
-            dmyBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
-            dmyBatch.Draw(texFigure, rct, color);
+            spriteBatch.Draw(texFigure, rct, color);
 
-            dmyBatch.End();
+            spriteBatch.End();
         }
     }
 }
