@@ -1,6 +1,3 @@
-#region Using Directives
-#endregion
-
 namespace MassBreakers
 {
     /// <summary>
